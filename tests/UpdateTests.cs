@@ -1,10 +1,21 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
+using Microsoft.CSharp;
 using Xunit;
 
 namespace Update.Tests
 {
     public class UpdateTests
     {
+        static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+
         [Fact]
         public void SecondUpdaterClosesItselfWhileTheFirstStaysOpen()
         {
@@ -17,6 +28,66 @@ namespace Update.Tests
             Assert.True(second.IsDisposed);
             Assert.True(first.Visible);
             first.Close();
+        }
+
+        [Fact]
+        public void UpdatesTheProgramNamedInProgramTxt()
+        {
+            string app = NewFolder(), server = NewFolder();
+            new CSharpCodeProvider().CompileAssemblyFromSource(
+                new CompilerParameters { GenerateExecutable = true, OutputAssembly = Path.Combine(server, "Demo.exe") },
+                "class P { static void Main() { System.IO.File.WriteAllText(\"started.txt\", \"new\"); } }");
+            File.Copy("/bin/sleep", Path.Combine(app, "Demo.exe"));
+            File.WriteAllText(Path.Combine(app, "Program.txt"), "Demo.exe\n");
+            var old = Process.Start(Path.Combine(app, "Demo.exe"), "300");
+
+            var stub = Serve(server, out int port);
+            try { Assert.True(Start(app, port).WaitForExit(60000), "UPDATE did not close by itself"); }
+            finally { stub.Kill(); }
+
+            Assert.True(old.WaitForExit(5000), "the old Demo.exe is still running");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(server, "Demo.exe")), File.ReadAllBytes(Path.Combine(app, "Demo.exe")));
+            Assert.True(WaitFor(() => File.Exists(Path.Combine(app, "started.txt"))), "the new Demo.exe was not started");
+        }
+
+        // A folder of its own holding Update.exe and the assemblies it loads.
+        static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "update-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (var file in Directory.GetFiles(Bin, "System.*.dll").Append(Path.Combine(Bin, "Update.exe")))
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            return dir;
+        }
+
+        // The update server's stand-in from stubs/, serving the files of folder.
+        static Process Serve(string folder, out int port)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            string script = Path.GetFullPath(Path.Combine(Bin, "../../../../stubs/update_server.py"));
+            var server = Process.Start(new ProcessStartInfo("python3", script + " " + folder + " " + port) { UseShellExecute = false });
+            int p = port;
+            WaitFor(() => { try { new TcpClient("127.0.0.1", p).Close(); return true; } catch (SocketException) { return false; } });
+            return server;
+        }
+
+        // Update.exe started as its users start it, from its own folder.
+        static Process Start(string folder, int port)
+        {
+            var info = new ProcessStartInfo("mono", "Update.exe") { WorkingDirectory = folder, UseShellExecute = false };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["http_proxy"] = "http://127.0.0.1:" + port;
+            return Process.Start(info);
+        }
+
+        static bool WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 300; i++, Thread.Sleep(100))
+                try { if (done()) return true; } catch (IOException) { }
+            return false;
         }
     }
 }
