@@ -108,7 +108,7 @@ namespace Update
                     // update
                     update();
                 }
-                if (File.Exists(Folder_Path + "\\Xem_gio.*"))
+                if (Directory.GetFiles(Folder_Path, "Xem_gio.*").Length > 0)
                 {
                     Filetong = "Xem_gio.exe";
                     End_Tast(Filetong);
@@ -121,7 +121,7 @@ namespace Update
                     // update
                     update();
                 }
-                if (File.Exists(Folder_Path + "\\HTML_TO_DATA.*"))
+                if (Directory.GetFiles(Folder_Path, "HTML_TO_DATA.*").Length > 0)
                 {
                     Filetong = "HTML_TO_DATA.exe";
                     End_Tast(Filetong);

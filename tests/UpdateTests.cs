@@ -50,6 +50,24 @@ namespace Update.Tests
             Assert.True(WaitFor(() => File.Exists(Path.Combine(app, "started.txt"))), "the new Demo.exe was not started");
         }
 
+        [Fact]
+        public void WithoutProgramTxtUpdatesAKnownProgramFoundBesideIt()
+        {
+            string app = NewFolder(), server = NewFolder();
+            var bytes = Enumerable.Range(0, 200000).Select(i => (byte)i).ToArray();
+            File.WriteAllBytes(Path.Combine(server, "Xem_gio.exe"), bytes);
+            File.WriteAllText(Path.Combine(app, "Xem_gio.exe"), "old");
+            File.WriteAllText(Path.Combine(app, "Xem_gio.exe.config"), "old");
+
+            var stub = Serve(server, out int port);
+            var update = Start(app, port);
+            bool updated = WaitFor(() => File.ReadAllBytes(Path.Combine(app, "Xem_gio.exe")).SequenceEqual(bytes));
+            update.Kill();
+            stub.Kill();
+            Assert.True(updated, "Xem_gio.exe was not updated");
+            Assert.False(File.Exists(Path.Combine(app, "Xem_gio.exe.config")));
+        }
+
         // A folder of its own holding Update.exe and the assemblies it loads.
         static string NewFolder()
         {
