@@ -31,7 +31,7 @@ namespace Update
             String appGuid = this.GetType().Name;
             bool result;
             var mutex = new System.Threading.Mutex(true, appGuid, out result);
-            if (!result) { Close(); }
+            if (!result) { Close(); return; }
             lay_thong_tin();
         }
         private void client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)

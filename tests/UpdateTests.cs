@@ -21,12 +21,22 @@ namespace Update.Tests
         {
             var first = new UPDATE();
             first.Show();
-            var second = new UPDATE();
-            second.Show();
             Application.DoEvents();
-
-            Assert.True(second.IsDisposed);
-            Assert.True(first.Visible);
+            // A known program beside the updater, which the second one must leave alone.
+            string known = Path.Combine(Path.GetDirectoryName(typeof(UPDATE).Assembly.Location), "KiemTraDuLieu130.exe");
+            File.WriteAllText(known, "old");
+            UPDATE second = null;
+            var other = new Thread(() => { second = new UPDATE(); second.Show(); Application.DoEvents(); }) { IsBackground = true };
+            other.SetApartmentState(ApartmentState.STA);
+            other.Start();
+            try
+            {
+                Assert.True(other.Join(20000), "the second updater went on updating");
+                Assert.True(second.IsDisposed);
+                Assert.True(first.Visible);
+                Assert.Equal("old", File.ReadAllText(known));
+            }
+            finally { File.Delete(known); }
             first.Close();
         }
 
