@@ -42,11 +42,6 @@ namespace Update
                 double percentage = bytesIn / totalBytes * 100;
                 lbl_st2.Text = "Downloaded: " + int.Parse(Math.Truncate(percentage).ToString()) + "% - " + e.BytesReceived.ToString() + " of " + e.TotalBytesToReceive.ToString();
                 this.progressBar1.Value = int.Parse(Math.Truncate(percentage).ToString());
-                if (e.BytesReceived == e.TotalBytesToReceive)
-                {
-                    Process.Start(Folder_Path + "\\" + program_up);
-                    this.Close();
-                }
             }));
         }
         private void client_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
@@ -88,6 +83,7 @@ namespace Update
 
                         delete(Filetong);
                         update();
+                        this.Close();
                     }
                 }
                 catch (Exception e2)
@@ -174,7 +170,7 @@ namespace Update
                 });
                 update_thread.Start();
 
-                while (hoanthanh == 1)
+                while (hoanthanh == 0)
                 {
                     Thread.Sleep(1000);
                     Application.DoEvents();
