@@ -201,7 +201,7 @@ namespace Update
                     this.lbl_st.Text = "Thực hiện thoát phần mềm " + phan_mem;
 
                     // lôp phụ update
-                    while (procTime.Length == 0)
+                    while (Process.GetProcessesByName(phan_mem.Replace(".exe", "")).Length != 0)
                     {
                         System.Threading.Thread.Sleep(1000);
                         Application.DoEvents();
