@@ -21,6 +21,7 @@ namespace Update
         int count = 0;
         String Folder_Path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location).ToString();
         int hoanthanh = 0;
+        Exception loi = null;
 
         public UPDATE()
         {
@@ -48,6 +49,7 @@ namespace Update
         {
             this.BeginInvoke(new MethodInvoker(() =>
             {
+                loi = e.Error;
                 hoanthanh = 1;
             }));            
         }
@@ -175,6 +177,7 @@ namespace Update
                     Thread.Sleep(1000);
                     Application.DoEvents();
                 }
+                if (loi != null) throw loi;
 
                 lbl_st2.Text = "Completed";
                 this.button_update.Enabled = true;
