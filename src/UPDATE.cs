@@ -40,7 +40,7 @@ namespace Update
             this.BeginInvoke(new MethodInvoker(() => {
                 double bytesIn = double.Parse(e.BytesReceived.ToString());
                 double totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
-                double percentage = bytesIn / totalBytes * 100;
+                double percentage = totalBytes > 0 ? bytesIn / totalBytes * 100 : 0;
                 lbl_st2.Text = "Downloaded: " + int.Parse(Math.Truncate(percentage).ToString()) + "% - " + e.BytesReceived.ToString() + " of " + e.TotalBytesToReceive.ToString();
                 this.progressBar1.Value = int.Parse(Math.Truncate(percentage).ToString());
             }));
