@@ -62,7 +62,7 @@ namespace Update
                 {
                     String fileSource = Folder_Path + "\\Program.txt";
                     string[] lines = File.ReadAllLines(fileSource);
-                    if (lines.Length >= 0)
+                    if (lines.Length > 0)
                     {
                         Filetong = lines[0];
                         try
