@@ -3,12 +3,9 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Threading;
 using System.IO;
-using System.Data.Sql;
-using System.Security.Cryptography;
 using System.Net;
 using System.Diagnostics;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace Update
 {
