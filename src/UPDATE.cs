@@ -16,7 +16,7 @@ namespace Update
         String luu = "";
         String program_up = "";
         int count = 0;
-        String Folder_Path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location).ToString();
+        String Folder_Path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         int hoanthanh = 0;
         Exception loi = null;
 
@@ -35,11 +35,11 @@ namespace Update
         private void client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             this.BeginInvoke(new MethodInvoker(() => {
-                double bytesIn = double.Parse(e.BytesReceived.ToString());
-                double totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
+                double bytesIn = e.BytesReceived;
+                double totalBytes = e.TotalBytesToReceive;
                 double percentage = totalBytes > 0 ? bytesIn / totalBytes * 100 : 0;
-                lbl_st2.Text = "Downloaded: " + int.Parse(Math.Truncate(percentage).ToString()) + "% - " + e.BytesReceived.ToString() + " of " + e.TotalBytesToReceive.ToString();
-                this.progressBar1.Value = int.Parse(Math.Truncate(percentage).ToString());
+                lbl_st2.Text = "Downloaded: " + (int)percentage + "% - " + e.BytesReceived.ToString() + " of " + e.TotalBytesToReceive.ToString();
+                this.progressBar1.Value = (int)percentage;
             }));
         }
         private void client_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
