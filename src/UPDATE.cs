@@ -69,7 +69,7 @@ namespace Update
                             Process[] procTime = Process.GetProcessesByName(Filetong.Replace(".exe", ""));
                             if (procTime.Length != 0)
                             {
-                                End_Tast(Filetong.Replace(".exe", ""));
+                                End_Task(Filetong.Replace(".exe", ""));
                             }
                         }
                         catch (Exception e4)
@@ -94,7 +94,7 @@ namespace Update
                 if (File.Exists(Folder_Path + "\\XML_4210_CHECK.exe"))
                 {
                     Filetong = "XML_4210_CHECK.exe";
-                    End_Tast(Filetong);
+                    End_Task(Filetong);
                     delete(Filetong);
                     luu = Folder_Path + "\\" + Filetong;
                     link = "http://updates.example/UPDATE/" + Filetong;
@@ -106,7 +106,7 @@ namespace Update
                 if (Directory.GetFiles(Folder_Path, "Xem_gio.*").Length > 0)
                 {
                     Filetong = "Xem_gio.exe";
-                    End_Tast(Filetong);
+                    End_Task(Filetong);
                     delete(Filetong);
                     luu = Folder_Path + "\\" + Filetong;
                     link = "http://updates.example/UPDATE/" + Filetong;
@@ -119,7 +119,7 @@ namespace Update
                 if (Directory.GetFiles(Folder_Path, "HTML_TO_DATA.*").Length > 0)
                 {
                     Filetong = "HTML_TO_DATA.exe";
-                    End_Tast(Filetong);
+                    End_Task(Filetong);
                     delete(Filetong);
                     luu = Folder_Path + "\\" + Filetong;
                     link = "http://updates.example/UPDATE/" + Filetong;
@@ -132,7 +132,7 @@ namespace Update
                 if (File.Exists(Folder_Path + "\\QuanLyNhan_luc.exe"))
                 {
                     Filetong = "QuanLyNhan_luc.exe";
-                    End_Tast(Filetong);
+                    End_Task(Filetong);
                     delete(Filetong);
                     luu = Folder_Path + "\\" + Filetong;
                     link = "http://updates.example/UPDATE/" + Filetong;
@@ -144,7 +144,7 @@ namespace Update
                 if (File.Exists(Folder_Path + "\\KiemTraDuLieu130.exe"))
                 {
                     Filetong = "KiemTraDuLieu130.exe";
-                    End_Tast(Filetong);
+                    End_Task(Filetong);
                     delete(Filetong);
                     luu = Folder_Path + "\\" + Filetong;
                     link = "http://updates.example/UPDATE/" + Filetong;
@@ -185,7 +185,7 @@ namespace Update
                 MessageBox.Show("Lỗi: E3: " + e2.Message + " - " + Folder_Path, "UPDATE " + luu);
             }
         }
-        public void End_Tast(String phan_mem)
+        public void End_Task(String phan_mem)
         {
             try
             {
