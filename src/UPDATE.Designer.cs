@@ -102,7 +102,7 @@ namespace Update
             this.Name = "UPDATE";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "CẬP NHẬT";
-            this.Shown += new System.EventHandler(this.Form1_Load);
+            this.Shown += new System.EventHandler(this.UPDATE_Shown);
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -24,7 +24,7 @@ namespace Update
         {
             InitializeComponent();
         }
-        private void Form1_Load(object sender, EventArgs e)
+        private void UPDATE_Shown(object sender, EventArgs e)
         {
             String appGuid = this.GetType().Name;
             bool result;
