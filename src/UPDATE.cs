@@ -26,9 +26,9 @@ namespace Update
         }
         private void UPDATE_Shown(object sender, EventArgs e)
         {
-            String appGuid = this.GetType().Name;
+            String mutexName = this.GetType().Name;
             bool result;
-            var mutex = new System.Threading.Mutex(true, appGuid, out result);
+            var mutex = new System.Threading.Mutex(true, mutexName, out result);
             if (!result) { Close(); return; }
             lay_thong_tin();
         }
